@@ -103,7 +103,7 @@ public class CharacterMovementController : MonoBehaviour
     }
 
     /* Public item to move the character and check flip, if necessary */
-    public void Move(float move, bool jump, bool isAttacking = false)
+    public void Move(float move, bool jump = false, bool isAttacking = false)
     {
         // Do not move if you are supposed to be doing something else
         FaceDirectionOfMove(move);

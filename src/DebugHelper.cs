@@ -43,9 +43,9 @@ public class DebugHelper : MonoBehaviour
 				ToggleEnemies();
 			}
 
-			// Key 5 is listed in the controls text but this branch does nothing.
 			if (Input.GetKeyDown(KeyCode.Alpha5))
 			{
+				Player.GetComponent<Power>().FillBar(true);
 			}
 
 			if (Input.GetKeyDown(KeyCode.Alpha6))

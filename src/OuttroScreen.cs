@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// Runs the outro scenes in array order and then loads the next level.

@@ -10,7 +10,7 @@ public class RadialDamage : MonoBehaviour
 	public AudioClip SoundClip;
 	
 	public float Radius = 3f;
-	public float Damage = 3;
+	public int Damage = 3;
 	
 	public bool ScreenShake = true;
 	
@@ -24,8 +24,7 @@ public class RadialDamage : MonoBehaviour
 			GameState.ScreenShakeMajor();
 		}
 		
-		// EnemyMask limits which layers are hit; the float damage is passed as a float to
-		// TakeDamage receivers.
+		// EnemyMask limits which layers are hit; the damage goes to TakeDamage receivers.
 		Collider2D[] hits = Physics2D.OverlapCircleAll( transform.position, Radius, EnemyMask );
 		foreach ( Collider2D hit in hits )
 		{

@@ -1,0 +1,130 @@
+// The start: does the Unity player's part. Registers the scenes, loads MainMenu, then reads typed
+// commands, one a line, runs the frames and prints what the screen shows.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+    private static readonly Dictionary<string, string> Buttons = new Dictionary<string, string>
+    {
+        { "jump", "Jump" }, { "attack", "Attack" }, { "special", "Special" }, { "escape", "Escape" },
+    };
+    private static readonly Dictionary<string, (string axis, float value)> Directions = new Dictionary<string, (string, float)>
+    {
+        { "up", ("Vertical", 1) }, { "down", ("Vertical", -1) }, { "left", ("Horizontal", -1) }, { "right", ("Horizontal", 1) },
+    };
+
+    public static void Main(string[] args)
+    {
+        Host.Reset(Path.Combine(Directory.GetCurrentDirectory(), "savegame.prefs.json"));
+        Host.Loaded += name => Console.WriteLine("[scene] " + name);
+        Scenes.Register();
+        Host.LoadScene("MainMenu");
+        Run(1);
+        Show();
+        string line;
+        while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            Console.WriteLine("> " + line.Trim());
+            if (words[0] == "quit") break;
+            if (!Do(words)) Console.WriteLine("commands: up, down, left, right, jump, attack, special, escape, hold <that> <seconds>, wait <seconds>, key <1-6>, touch <x> <y>, quit");
+            Show();
+        }
+        if (Host.QuitRequested) Console.WriteLine("[quit]");
+    }
+
+    private static bool Do(string[] words)
+    {
+        float seconds;
+        switch (words[0])
+        {
+            case "wait" when words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds):
+                Run((int)Math.Ceiling(seconds * 60));
+                return true;
+            case "hold" when words.Length == 3 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds):
+                return Input(words[1], Math.Max(1, (int)Math.Ceiling(seconds * 60)));
+            case "key" when words.Length == 2 && int.TryParse(words[1], out int key) && key >= 1 && key <= 6:
+                Host.PressKey(KeyCode.Alpha1 + key - 1);
+                Run(10);
+                return true;
+            case "touch" when words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                                                && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float y):
+                Host.SetTouches(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
+                Run(1);
+                Host.SetTouches(new Touch { position = new Vector2(x, y), phase = TouchPhase.Ended });
+                Run(1);
+                Host.SetTouches();
+                Run(8);
+                return true;
+            default:
+                return words.Length == 1 && Input(words[0], 1);
+        }
+    }
+
+    /// <summary>Holds a direction or button for that many frames, then lets go and lets the game settle.</summary>
+    private static bool Input(string what, int frames)
+    {
+        if (Directions.TryGetValue(what, out var direction))
+        {
+            Host.SetAxis(direction.axis, direction.value);
+            Run(frames);
+            Host.SetAxis(direction.axis, 0);
+        }
+        else if (Buttons.TryGetValue(what, out string button))
+        {
+            Host.Hold(button);
+            Run(frames);
+            Host.Release(button);
+        }
+        else return false;
+        Run(9);
+        return true;
+    }
+
+    private static void Run(int frames)
+    {
+        for (int i = 0; i < frames && !Host.QuitRequested; i++)
+        {
+            int errors = Host.Errors.Count;
+            Host.Frame();
+            foreach (SoundEvent sound in Host.Sounds) Console.WriteLine("[" + sound.Kind + "] " + (sound.Clip != null ? sound.Clip.name : "?"));
+            foreach (string error in Host.Errors.Skip(errors)) Console.WriteLine("[error] " + error.Split('\n')[0]);
+        }
+    }
+
+    /// <summary>The text of every label and box drawn in the last frame, and the player's state in a level.</summary>
+    private static void Show()
+    {
+        foreach (GuiCall call in Host.Gui.Where(c => !string.IsNullOrEmpty(c.Text)))
+        {
+            Color color = new Color(call.TextColor.r * call.Color.r, call.TextColor.g * call.Color.g, call.TextColor.b * call.Color.b);
+            string name = color == Color.white ? "" : "  (" + ColorName(color) + ")";
+            Console.WriteLine("  " + call.Text.Replace("\n", "\n  ") + name);
+        }
+        GameObject player = GameState.Player;
+        if (player && Enum.TryParse(Host.SceneName, out MajorLevel _))
+        {
+            Health health = player.GetComponent<Health>();
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  [{0}] player {1} at {2}, health {3}/{4}, power {5:P0}, score {6}",
+                Host.SceneName, player.name, player.transform.position, health.CurrentHealth, health.MaxHealth,
+                player.GetComponent<Power>().CurrentPower, GameState.Score));
+        }
+    }
+
+    private static string ColorName(Color c)
+    {
+        var names = new Dictionary<string, Color>
+        {
+            { "red", Color.red }, { "grey", Color.grey }, { "green", Color.green }, { "cyan", Color.cyan },
+            { "black", Color.black }, { "yellow", Color.yellow },
+        };
+        foreach (var pair in names) if (pair.Value == c) return pair.Key;
+        return string.Format(CultureInfo.InvariantCulture, "rgb {0:F2} {1:F2} {2:F2}", c.r, c.g, c.b);
+    }
+}
