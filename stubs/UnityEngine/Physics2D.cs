@@ -167,20 +167,21 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            var bodies = Live<Rigidbody2D>().ToList();
-            var before = new Dictionary<Rigidbody2D, Vector2>();
+            // Parents first: a kinematic body is carried by its parents' moves, while a dynamic one
+            // moves from its own world position, as the simulation owns its pose.
+            var bodies = Live<Rigidbody2D>().OrderBy(b => Depth(b.transform)).ToList();
+            var before = bodies.ToDictionary(b => b, b => b.transform.position);
             foreach (Rigidbody2D body in bodies)
             {
-                before[body] = body.transform.position;
                 if (!body.isKinematic) body.velocity += gravity * body.gravityScale * dt;
-                body.transform.position += (Vector3)(body.velocity * dt);
+                body.transform.position = (body.isKinematic ? body.transform.position : before[body]) + (Vector3)(body.velocity * dt);
             }
 
             var colliders = Live<Collider2D>().ToList();
             foreach (Rigidbody2D body in bodies.Where(b => !b.isKinematic))
                 foreach (Collider2D mine in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body))
                     foreach (Collider2D solid in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == null && !Ignored(mine, c)))
-                        PushOut(body, mine, solid, (Vector2)body.transform.position - before[body]);
+                        PushOut(body, mine, solid, (Vector2)(body.transform.position - before[body]));
 
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
             foreach (Collider2D a in colliders)
@@ -206,6 +207,8 @@ namespace UnityEngine
                 if (!now.ContainsKey(pair.Key))
                     Notify(pair.Key, pair.Value ? "OnTriggerExit2D" : "OnCollisionExit2D", pair.Value);
         }
+
+        private static int Depth(Transform t) { return t.parent == null ? 0 : 1 + Depth(t.parent); }
 
         private static void PushOut(Rigidbody2D body, Collider2D mine, Collider2D solid, Vector2 moved)
         {
