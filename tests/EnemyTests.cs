@@ -87,11 +87,12 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void BossSpawnerSpawnsOnceAndTimedSpawnerOnlyReplacesDestroyedObjectsUpToItsCap()
+    public void BossSpawnerSpawnsOnceAndTimedSpawnerOnlyReplacesDestroyedObjectsUpToItsCapUnlessItHasNone()
     {
         StartLevel();
         GameObject imp = Imp();
         GameObject crate = Host.Prefab(() => Scenes.Box("Crate", 0, 0, 1, 1, 0, "Respawn"));
+        GameObject rock = Host.Prefab(() => Scenes.Box("Rock", 0, 0, 1, 1, 0, "Finish"));
         Host.Build(() =>
         {
             Scenes.Add<BossSpawnController>(new GameObject("BossSpawner"), s =>
@@ -104,6 +105,11 @@ public class EnemyTests : GameTest
                 s.SpawnPoints = new[] { Scenes.Child(s.gameObject, "CratePoint", -15, 3).transform };
                 s.ObjectsToSpawn = new[] { crate }; s.MaxObjectsAtOnce = 2; s.TimeBetweenSpawns = new Vector2(0.5f, 0.5f);
             });
+            Scenes.Add<TimedObjectSpawner>(new GameObject("RockSpawner"), s =>
+            {
+                s.SpawnPoints = new[] { Scenes.Child(s.gameObject, "RockPoint", -12, 3).transform };
+                s.ObjectsToSpawn = new[] { rock }; s.MaxObjectsAtOnce = 0; s.TimeBetweenSpawns = new Vector2(0.5f, 0.5f);
+            });
         });
 
         Host.Run(2);
@@ -112,6 +118,7 @@ public class EnemyTests : GameTest
         Assert.Equal(new Vector3(-18, 1, 0), boss.transform.position);
         Assert.Single(GameObject.FindGameObjectsWithTag("Enemy"), e => e.name == "Imp(Clone)");
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("Respawn").Length);
+        Assert.InRange(GameObject.FindGameObjectsWithTag("Finish").Length, 4, 5);
 
         Object.Destroy(GameObject.FindGameObjectsWithTag("Respawn")[0]);
         Host.Frame();
@@ -214,6 +221,28 @@ public class EnemyTests : GameTest
         Assert.NotEqual(Vector2.zero, body.velocity);
         Assert.Null(GameObject.Find("Ectoplasm(Clone)"));
         Assert.Equal(8, player.GetComponent<Health>().CurrentHealth);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void EnemyShotPassesThroughEnemiesAndIsRemovedByTheGroundOrWhenItsTimeRunsOut()
+    {
+        StartLevel();
+        GameObject shot = Scenes.Projectile("Shot", Layer("IgnoreEnemy"));
+        Health enemy = Spawn(Scenes.MeleeEnemy, -10, 1).GetComponent<Health>();
+        GameObject down = Spawn(shot, -10, 4), up = Spawn(shot, -5, 4);
+        down.GetComponent<Rigidbody2D>().velocity = Vector2.down * 4;
+        up.GetComponent<Rigidbody2D>().velocity = Vector2.up * 4;
+        down.GetComponent<Projectile>().Damage = up.GetComponent<Projectile>().Damage = 2;
+
+        Host.Run(0.6f);
+        Assert.True(down != null);
+        Host.Run(0.5f);
+        Assert.True(down == null);
+        Assert.Equal(3, enemy.CurrentHealth);
+        Assert.True(up != null);
+        Host.Run(1);
+        Assert.True(up == null);
         Assert.Empty(Host.Errors);
     }
 }
