@@ -215,4 +215,193 @@ public class WorldTests : GameTest
         Assert.True(josh == null);
         Assert.Empty(Host.Errors);
     }
+
+    /// <summary>Walks off to the left and back into whatever stands to the right, then stops.</summary>
+    private static void StepBackAndIn()
+    {
+        Host.SetAxis("Horizontal", -1);
+        Host.Frames(10);
+        Host.SetAxis("Horizontal", 1);
+        Host.Frames(25);
+        Host.SetAxis("Horizontal", 0);
+    }
+
+    [Fact]
+    public void AScoreBlockerStopsThePlayerUntilScoreAndItemAreBothMetThenTurnsToATrigger()
+    {
+        GameObject player = Level();
+        ScoreBlocker blocker = null;
+        Host.Build(() => blocker = Blocker(-18, 100, "candy", false));
+        for (int step = 0; step < 2; step++)
+        {
+            StepBackAndIn();
+            Assert.True(player.transform.position.x < -18.9f);
+            Assert.Contains("need more", Texts());
+            Turn("Attack");
+            if (step == 0) GameState.SetScore(100); else GameState.GainItem("candy");
+        }
+        StepBackAndIn();
+        Assert.True(blocker == null);
+        Assert.True(GameObject.Find("Blocker").GetComponent<BoxCollider2D>().isTrigger);
+        Host.SetAxis("Horizontal", 1);
+        Host.Frames(20);
+        Assert.True(player.transform.position.x > -17);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ABossKeyUnlocksItsAreaWithTextAndIsGoneAtLoadWhileARepeatSweetReturnsAndCandyIsKeptPerScene()
+    {
+        GameObject player = Level();
+        System.Action build = () =>
+        {
+            Collectible key = Scenes.Pickup("Key", new Vector3(-18, 0.5f, 0), 0, false, false).transform.Find("Item").GetComponent<Collectible>();
+            key.UnlockLevel = true; key.LevelToUnlock = BossLevel.Boss2; key.PickupText = "the barn is open";
+            Scenes.Add<ScoreTrigger>(Scenes.Box("Sweet", -16, 0.5f, 0.5f, 0.5f), t => { t.ScoreValue = 10; t.SpawnOnce = false; });
+        };
+        Host.Build(build);
+        Host.SetAxis("Horizontal", 1);
+        Host.Frames(20);
+        Assert.True(GameState.IsLevelUnlocked("Boss2"));
+        Assert.Contains("the barn is open", Texts());
+        Turn("Attack");
+        Host.Frames(30);
+        Assert.Equal(10, GameState.Score);
+        Host.SetAxis("Horizontal", 0);
+        player.transform.position = new Vector3(-8, 1, 0);
+        Host.Frames(2);
+        Assert.Equal(110, GameState.Score);
+
+        Host.LoadScene("Level1");
+        Host.Build(build);
+        Host.Frame();
+        Assert.Null(GameObject.Find("Key"));
+        Assert.NotNull(GameObject.Find("Sweet"));
+        Host.LoadScene("Level2");
+        Host.Frame();
+        Assert.NotNull(GameObject.Find("Candy"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void DeathLinesComeAtDeathOrAtRemovalButNotAtUnloadAndARepeatTriggerSpeaksItsOverrideEachEntry()
+    {
+        Level();
+        Host.Build(() =>
+        {
+            foreach (var (x, delay, line) in new[] { (5f, false, "argh"), (10f, true, "later"), (15f, true, "never") })
+            {
+                GameObject guard = Scenes.Box("Guard", x, 1, 1, 2, 0, "Enemy");
+                Scenes.Add<Rigidbody2D>(guard);
+                Scenes.Add<Health>(guard, h => h.MaxHealth = 1);
+                Scenes.Add<DialogueOnDeath>(guard, d => { d.Delay = delay; d.Dialogue = line; });
+                Scenes.Add<DestroyOnDeath>(guard, d => d.ObjectsToDestroy = new[] { guard });
+                if (x < 15) Scenes.Add<DamageOnEnter>(Trigger("Spikes", x), d => d.Damage = 1);
+            }
+            GameObject talk = Trigger("Talk", -18);
+            Scenes.Add<DialogueTrigger>(talk, t => { t.Dialogue = "press up"; t.PlayOnce = false; });
+            Scenes.Add<DialogueMobileOverride>(talk, m => m.NewDialogue = "tap the arrow");
+        });
+        Host.Frames(2);
+        Assert.Contains("argh", Texts());
+        Turn("Attack");
+        Assert.Contains("later", Texts());
+        Tap("Attack");
+        Assert.Equal(1f, Time.timeScale);
+
+        for (int entry = 0; entry < 2; entry++)
+        {
+            StepBackAndIn();
+            Assert.Contains("tap the arrow", Texts());
+            Turn("Attack");
+        }
+        Host.LoadScene("Level1");
+        Host.Frame();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.DoesNotContain("never", Texts());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void OnOffSwitchesRepeatUnlessPlayOnceAnObjectInBothListsEndsOnAndPlayersSpikesSparePlayers()
+    {
+        GameObject player = Level();
+        GameObject a = null, b = null, c = null;
+        Host.Build(() =>
+        {
+            a = new GameObject("A"); b = new GameObject("B"); c = new GameObject("C");
+            a.SetActive(false);
+            Scenes.Add<OnTrigger>(Trigger("On", -18.5f), t => t.ObjectToTurnOn = a);
+            Scenes.Add<OffTrigger>(Trigger("Off", -17), t => { t.ObjectToTurnOff = b; t.PlayOnce = true; });
+            Scenes.Add<OnOffTrigger>(Trigger("Both", -15.5f), t => t.ObjectsToTurnOff = t.ObjectsToTurnOn = new[] { c });
+            Scenes.Add<DamageOnEnter>(Trigger("Spikes", -14), d => d.Damage = 5);
+        });
+        Host.SetAxis("Horizontal", 1);
+        Host.Run(1.2f);
+        Assert.True(a.activeSelf);
+        Assert.False(b.activeSelf);
+        Assert.True(c.activeSelf);
+        Assert.Null(GameObject.Find("Off"));
+        Assert.Equal(10, player.GetComponent<Health>().CurrentHealth);
+
+        a.SetActive(false);
+        b.SetActive(true);
+        Host.SetAxis("Horizontal", -1);
+        Host.Run(1.2f);
+        Assert.True(a.activeSelf);
+        Assert.True(b.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void BossAndMenuDoorsLoadTheirScenesAfterTheFadeAtTheSpawnPointAndAutoLoadLoadsWhenTurnedOn()
+    {
+        Level();
+        Host.Build(() => Scenes.Add<BossTransition>(Trigger("BossDoor", -18), t => t.LevelToTransitionTo = BossLevel.Boss3));
+        Host.SetAxis("Horizontal", 1);
+        Host.Run(0.3f);
+        Host.SetAxis("Horizontal", 0);
+        Assert.Equal("Level1", Host.SceneName);
+        Host.Run(1.2f);
+        Assert.Equal("Boss3", Host.SceneName);
+        Host.Frame();
+        Assert.Equal(-20f, GameState.Player.transform.position.x, 1);
+
+        Host.Build(() => Scenes.Add<MenuTransition>(Trigger("MenuDoor", -20)));
+        Host.Run(1.2f);
+        Assert.Equal("CharacterSelectMenu", Host.SceneName);
+        GameObject loader = null;
+        Host.Build(() =>
+        {
+            loader = new GameObject("Loader");
+            loader.SetActive(false);
+            Scenes.Add<AutoLoadScene>(loader, l => l.SceneToLoad = "Intro");
+        });
+        Host.Frames(2);
+        Assert.Equal("CharacterSelectMenu", Host.SceneName);
+        loader.SetActive(true);
+        Host.Frame();
+        Assert.Equal("Intro", Host.SceneName);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ALockedCharacterWithoutAGuardianIsRescuedAtOnceAndRunsTheWayItFaces()
+    {
+        Level();
+        GameObject chris = null;
+        Host.Build(() =>
+        {
+            chris = Trigger("Chris", -18);
+            chris.transform.localScale = new Vector3(-1, 1, 1);
+            Scenes.Add<LockedCharacter>(chris, l => { l.CharacterName = CharacterName.Chris; l.RunSpeed = 2; });
+            chris.GetComponent<Rigidbody2D>().isKinematic = true;
+        });
+        Host.SetAxis("Horizontal", 1);
+        Host.Frames(20);
+        Assert.True(GameState.IsCharacterUnlocked(CharacterName.Chris));
+        Assert.Equal(-2f, chris.GetComponent<Rigidbody2D>().velocity.x);
+        Assert.Contains("character rescued: chris!", Texts());
+        Assert.Empty(Host.Errors);
+    }
 }
