@@ -354,7 +354,7 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void BossAndMenuDoorsLoadTheirScenesAfterTheFadeAtTheSpawnPointAndAutoLoadLoadsWhenTurnedOn()
+    public void BossAndMenuDoorsLoadTheirScenesAfterTheFadeRememberingNoDoorAndAutoLoadLoadsWhenTurnedOn()
     {
         Level();
         Host.Build(() => Scenes.Add<BossTransition>(Trigger("BossDoor", -18), t => t.LevelToTransitionTo = BossLevel.Boss3));
@@ -365,7 +365,7 @@ public class WorldTests : GameTest
         Host.Run(1.2f);
         Assert.Equal("Boss3", Host.SceneName);
         Host.Frame();
-        Assert.Equal(-20f, GameState.Player.transform.position.x, 1);
+        Assert.False(GameState.LevelStateSaved);
 
         Host.Build(() => Scenes.Add<MenuTransition>(Trigger("MenuDoor", -20)));
         Host.Run(1.2f);
