@@ -53,6 +53,8 @@ public class PigBitchAI : AI {
 						_zeroChargeCount = 0;
 						StopCharge();
 					}
+				} else {
+					_zeroChargeCount = 0;
 				}
 				_previousDistance = distanceMoved;
 			}
