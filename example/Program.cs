@@ -87,25 +87,34 @@ public static class Program
         return true;
     }
 
+    /// <summary>Runs frames, printing the sounds started and the errors logged (an error repeated frame after frame once).</summary>
     private static void Run(int frames)
     {
+        string lastError = null;
         for (int i = 0; i < frames && !Host.QuitRequested; i++)
         {
             int errors = Host.Errors.Count;
             Host.Frame();
             foreach (SoundEvent sound in Host.Sounds) Console.WriteLine("[" + sound.Kind + "] " + (sound.Clip != null ? sound.Clip.name : "?"));
-            foreach (string error in Host.Errors.Skip(errors)) Console.WriteLine("[error] " + error.Split('\n')[0]);
+            foreach (string error in Host.Errors.Skip(errors).Select(e => e.Split('\n')[0]))
+                if (error != lastError) Console.WriteLine("[error] " + (lastError = error));
         }
     }
 
-    /// <summary>The text of every label and box drawn in the last frame, and the player's state in a level.</summary>
+    /// <summary>The pictures and the text of every label and box on screen in the last frame, and the player's state in a level.</summary>
     private static void Show()
     {
+        string[] pictures = Host.Gui.Where(c => c.Kind == "DrawTexture" && c.Texture != null && c.Color.a > 0.01f && OnScreen(c.Rect.y, c.Rect.height))
+            .Select(c => c.Texture.name).Where(n => !string.IsNullOrEmpty(n) && !n.StartsWith("touch ")).Distinct().ToArray();
+        if (pictures.Length > 0) Console.WriteLine("  pictures: " + string.Join(", ", pictures)); // the touch controls are always there
         foreach (GuiCall call in Host.Gui.Where(c => !string.IsNullOrEmpty(c.Text)))
         {
-            Color color = new Color(call.TextColor.r * call.Color.r, call.TextColor.g * call.Color.g, call.TextColor.b * call.Color.b);
-            string name = color == Color.white ? "" : "  (" + ColorName(color) + ")";
-            Console.WriteLine("  " + call.Text.Replace("\n", "\n  ") + name);
+            // Lines a font size apart; those off screen (scrolling credits) and blank ones are left out.
+            float lineHeight = call.FontSize > 0 ? call.FontSize : 20;
+            string[] lines = call.Text.Split('\n').Where((line, i) => line.Trim() != "" && OnScreen(call.Rect.y + i * lineHeight, lineHeight)).ToArray();
+            if (lines.Length == 0) continue;
+            string name = ColorName(new Color(call.TextColor.r * call.Color.r, call.TextColor.g * call.Color.g, call.TextColor.b * call.Color.b));
+            Console.WriteLine("  " + string.Join("\n  ", lines) + (name == "" ? "" : "  (" + name + ")"));
         }
         GameObject player = GameState.Player;
         if (player && Enum.TryParse(Host.SceneName, out MajorLevel _))
@@ -114,17 +123,24 @@ public static class Program
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  [{0}] player {1} at {2}, health {3}/{4}, power {5:P0}, score {6}",
                 Host.SceneName, player.name, player.transform.position, health.CurrentHealth, health.MaxHealth,
                 player.GetComponent<Power>().CurrentPower, GameState.Score));
+            foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy"))
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  enemy {0} at {1}, health {2}",
+                    enemy.name, enemy.transform.position, enemy.GetComponent<Health>().CurrentHealth));
         }
     }
 
+    private static bool OnScreen(float y, float height) { return y + height > 0 && y < Screen.height; }
+
+    /// <summary>A colour's name ("" for white), allowing for rounding.</summary>
     private static string ColorName(Color c)
     {
         var names = new Dictionary<string, Color>
         {
-            { "red", Color.red }, { "grey", Color.grey }, { "green", Color.green }, { "cyan", Color.cyan },
+            { "", Color.white }, { "red", Color.red }, { "grey", Color.grey }, { "green", Color.green }, { "cyan", Color.cyan },
             { "black", Color.black }, { "yellow", Color.yellow },
         };
-        foreach (var pair in names) if (pair.Value == c) return pair.Key;
+        foreach (var pair in names)
+            if (Math.Abs(pair.Value.r - c.r) < 0.02f && Math.Abs(pair.Value.g - c.g) < 0.02f && Math.Abs(pair.Value.b - c.b) < 0.02f) return pair.Key;
         return string.Format(CultureInfo.InvariantCulture, "rgb {0:F2} {1:F2} {2:F2}", c.r, c.g, c.b);
     }
 }

@@ -134,7 +134,7 @@ public static class Scenes
         Add<CharacterMovementController>(go, m =>
         {
             Host.SetField(m, "m_WhatIsGround", (LayerMask)((1 << LayerMask.NameToLayer("Ground")) | (1 << LayerMask.NameToLayer("Platform"))));
-            Host.SetField(m, "_whatIsEnemy", (LayerMask)(1 << LayerMask.NameToLayer("Enemy")));
+            Host.SetField(m, "_whatIsEnemy", (LayerMask)(player ? 1 << LayerMask.NameToLayer("Enemy") : 0));
             Host.SetField(m, "m_MaxSpeed", speed);
             Host.SetField(m, "m_JumpForce", jump);
             m.JumpSound = Clip("jump");
@@ -206,7 +206,7 @@ public static class Scenes
                     var r = new GameObject("Rocket");
                     Add<SpriteRenderer>(r);
                     Add<ParticleSystem>(r, p => p.duration = 0.5f);
-                    Add<Rocket>(r, k => { k.FlyTime = 0.5f; k.FlyDistance = 3f; k.RadialDamage = Blast(r, "Explosion", 3f); });
+                    Add<Rocket>(r, k => { k.FlyTime = 0.5f; k.FlyDistance = 3f; k.RadialDamage = Blast(r, "Explosion", 4f); });
                     return r;
                 });
                 special = Add<ShootRocketState>(go, s => { s.Rocket = rocket; s.InstantiatePosition = launch.transform; });
@@ -225,11 +225,11 @@ public static class Scenes
 
     public static GameObject BuildMeleeEnemy()
     {
-        GameObject go = Fighter("Skeleton", "Enemy", LayerMask.NameToLayer("Enemy"), 3, 2f, 400f, 1, 1f, false);
+        GameObject go = Fighter("Skeleton", "Enemy", LayerMask.NameToLayer("Enemy"), 3, 2f, 400f, 2, 1f, false);
         go.GetComponent<CharacterAttackController>().AttackLogicHandler = Melee(go, false);
         Add<BasicMeleeAI>(go, ai =>
         {
-            ai.ScoreWorth = 50; ai.ItemsToDrop = new[] { HeartDrop }; ai.ChanceToDropItem = 0.5f;
+            ai.MoveSpeed = new Vector2(2, 3); ai.ScoreWorth = 50; ai.ItemsToDrop = new[] { HeartDrop }; ai.ChanceToDropItem = 0.5f;
             ai.TakeDamageSound = Clip("enemy hurt"); ai.DeathSound = Clip("enemy death");
         });
         return go;
@@ -244,8 +244,8 @@ public static class Scenes
         var mobile = new GameObject("MobileInput") { tag = "Singleton" };
         Add<MobileInput>(mobile, m =>
         {
-            m.DPad = Tex("dpad"); m.BtnAttack = Tex("attack"); m.BtnSpecial = Tex("special"); m.BtnJump = Tex("jump");
-            m.BtnEscape = Tex("escape"); m.Background = Tex("bars");
+            m.DPad = Tex("touch pad"); m.BtnAttack = Tex("touch attack"); m.BtnSpecial = Tex("touch special"); m.BtnJump = Tex("touch jump");
+            m.BtnEscape = Tex("touch escape"); m.Background = Tex("touch bars");
         });
         return audio;
     }
@@ -292,7 +292,7 @@ public static class Scenes
         credits.TheBarnUI = Tex("studio logo", 400, 200);
         credits.FinishedObject = menu.gameObject;
         credits.BGMusic = Clip("credits song", 60);
-        credits.ScrollSpeed = 100;
+        credits.ScrollSpeed = 20;
         menu.Options = options.gameObject;
         menu.Credits = credits.gameObject;
 
@@ -381,6 +381,9 @@ public static class Scenes
         Pickup("PowerUp", new Vector3(6, 3, 0), 0, true, false);
         GameObject candy = Box("Candy", -8, 0.5f, 0.5f, 0.5f);
         Add<ScoreTrigger>(candy, s => { s.ScoreValue = 100; s.GainItem = "candy"; });
+        GameObject josh = Box("Josh", 12, 1, 1, 2, 0, "Untagged", true);
+        Add<Rigidbody2D>(josh, b => b.gravityScale = 0);
+        Add<LockedCharacter>(josh, l => l.CharacterName = CharacterName.Josh);
         GameObject exit = Box("LevelTransition", 27, 1, 1, 2, 0, "Untagged", true);
         Add<LevelTransition>(exit, t => t.LevelToTransitionTo = (MajorLevel)(((int)name + 1) % 9));
     }

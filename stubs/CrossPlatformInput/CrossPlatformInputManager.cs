@@ -32,10 +32,11 @@ namespace UnityStandardAssets.CrossPlatformInput
         }
 
         /// <summary>Down for one frame: the one after the press, so every reader sees it whatever
-        /// its order against the presser's Update.</summary>
+        /// its order against the presser's Update, even when the button was released since (a tap),
+        /// as in Standard Assets.</summary>
         public static bool GetButtonDown(string name)
         {
-            return (_buttons.TryGetValue(name, out VirtualButton b) && b.held && b.pressedFrame == Time.frameCount - 1)
+            return (_buttons.TryGetValue(name, out VirtualButton b) && b.pressedFrame == Time.frameCount - 1)
                 || Input.GetButtonDown(name);
         }
 
