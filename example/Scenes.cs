@@ -279,12 +279,14 @@ public static class Scenes
         init.DialogueController = dialogue;
         init.WhiteSquare = Tex("white", 1, 1);
 
-        MainMenuScreen menu = Menu<MainMenuScreen>("MainMenu", false);
+        // The menu before its confirm box, as the scene stores them: the press that closes the box
+        // reaches the menu first, while it is still off.
+        MainMenuScreen menu = Host.AddStored<MainMenuScreen>(new GameObject("MainMenu"));
+        Add<ConfirmScreen>(menu.gameObject, c => { c.enabled = false; c.Background = Tex("confirm background"); });
+        menu.gameObject.SetActive(false);
         menu.SplashBackground = Tex("title", 800, 400);
         menu.MainBackground = Tex("menu background", 800, 400);
         menu.MainMenuSong = Clip("main menu song", 60);
-        menu.GetComponent<ConfirmScreen>().enabled = false;
-        menu.GetComponent<ConfirmScreen>().Background = Tex("confirm background");
         OptionsScreen options = Menu<OptionsScreen>("Options", false);
         options.PreviousScreen = menu.gameObject;
         CreditsScreen credits = Menu<CreditsScreen>("Credits", false);

@@ -106,11 +106,14 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(Type type)
+        public Component AddComponent(Type type) { return AddComponent(type, true); }
+
+        internal Component AddComponent(Type type, bool withRequired)
         {
-            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type needed in req.Types)
-                    if (GetComponent(needed) == null) AddComponent(needed);
+            if (withRequired)
+                foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+                    foreach (Type needed in req.Types)
+                        if (GetComponent(needed) == null) AddComponent(needed);
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             components.Add(c);
