@@ -184,6 +184,8 @@ public class LevelTests : GameTest
     [Fact]
     public void EscapePausesAndResumesMenuOpensOptionsAndSaveAndExitSavesAndLoadsMainMenu()
     {
+        PlayerPrefs.SetInt("volume", 6);
+        PlayerPrefs.SetInt("brightness", 5);
         GameObject player = StartLevel();
         Tap("Escape");
         Assert.Equal(0f, Time.timeScale);
@@ -200,7 +202,7 @@ public class LevelTests : GameTest
         Assert.Contains("gamma: ", Texts());
         Push("Horizontal", -1);
         Tap("Escape");
-        Assert.Equal(9, PlayerPrefs.GetInt("volume"));
+        Assert.Equal(5, PlayerPrefs.GetInt("volume"));
         Assert.Equal(new[] { "resume" }, TextsIn(GUIState.SelectedItemColor));
         Assert.Equal(0f, Time.timeScale);
 
