@@ -370,8 +370,8 @@ public static class Scenes
 
         Box("Ground", 0, -0.5f, 60, 1, groundLayer, "Ground");
         Box("Platform", 6, 2.25f, 4, 0.5f, LayerMask.NameToLayer("Platform"));
-        Box("Left", -30, 5, 1, 20, groundLayer, "LevelEnd");
-        Box("Right", 30, 5, 1, 20, groundLayer, "LevelEnd");
+        Box("Left", -30, 5, 1, 20, 0, "LevelEnd");
+        Box("Right", 30, 5, 1, 20, 0, "LevelEnd");
 
         level.EnemySpawner = Add<EnemySpawnController>(new GameObject("EnemySpawnController"), s =>
         {

@@ -57,7 +57,7 @@ public class BossTests : GameTest
     [Fact]
     public void PigWaitsThenChargesThroughThePlayerWithItsDamageOnAndStopsAfterItsDistance()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         GameObject hit = Pig(-16, out PigBitchAI pig);
 
         Host.Run(0.9f);
@@ -80,7 +80,7 @@ public class BossTests : GameTest
     [Fact]
     public void PigChargeBlockedByAWallEndsEarlyWithItsDamageOff()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         Host.Build(() => Scenes.Box("Wall", -18, 2, 1, 4, LayerMask.NameToLayer("Ground")));
         GameObject hit = Pig(-15, out PigBitchAI pig);
 
@@ -93,7 +93,7 @@ public class BossTests : GameTest
     [Fact]
     public void StoneDemonWakesNearThePlayerAttacksTurnsBackToStoneAndOnceKilledStaysGone()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         StoneDemonAI demon = Enemy<StoneDemonAI>(-12, d => { d.MoveSpeed = new Vector2(2, 2); d.AwakeSound = Scenes.Clip("awake"); }, health: 1);
         Health health = demon.GetComponent<Health>();
         Host.Run(1f);
@@ -131,7 +131,7 @@ public class BossTests : GameTest
     [Fact]
     public void WalkingPumpkinWalksToThePlayerBlinksAndExplodesHurtingThem()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         WalkingPumpkinAI pumpkin = Enemy<WalkingPumpkinAI>(-16, p =>
         {
             p.MoveSpeed = new Vector2(2, 2); p.CountdownSound = Scenes.Clip("countdown"); p.ExplodeParticles = Scenes.Burst("Splat");
@@ -161,7 +161,7 @@ public class BossTests : GameTest
     [Fact]
     public void BossOffScreenIsPutBackAtTheLevelCentreAndItsHealthBarShrinksWhenHit()
     {
-        StartLevel();
+        StartQuietLevel();
         ParticleSystem teleport = null;
         BossAI boss = Enemy<BossAI>(20, b =>
         {
@@ -190,7 +190,7 @@ public class BossTests : GameTest
     [Fact]
     public void BoogeymanBlindsThePlayerWithAFullScreenFlashThatFades()
     {
-        StartLevel();
+        StartQuietLevel();
         BoogeymanAI boogeyman = Enemy<BoogeymanAI>(-16, b =>
         {
             b.FlashCooldown = 1; b.FlashDuration = 1; b.FlashDropoff = 1; b.FlashTexture = Scenes.Tex("flash");
@@ -214,7 +214,7 @@ public class BossTests : GameTest
     [Fact]
     public void ScarecrowLeapsAwayFromThePlayerAndStrikesWithThePitchfork()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         CandycornScarecrowAI crow = Enemy<CandycornScarecrowAI>(-18, c =>
         {
             c.LeapRechargeSeconds = 1; c.SpecialAttackAnimationLength = 1; c.LeapSound = Scenes.Clip("leap");
@@ -248,7 +248,7 @@ public class BossTests : GameTest
     [Fact]
     public void JackRootsThePlayerInVinesUntilTheyAreBroken()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         Jack(2);
         Host.Run(2.6f);
         GameObject rooted = GameObject.Find("Vines(Clone)");
@@ -269,7 +269,7 @@ public class BossTests : GameTest
     [Fact]
     public void JackWaitsForAnAirbornePlayerToLandBeforeRooting()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         Jack(1);
         Host.Run(0.8f);
         Host.Press("Jump");
@@ -283,7 +283,7 @@ public class BossTests : GameTest
     [Fact]
     public void WalkingPumpkinWaitsForAPlayerHighAboveAndSparesOneWhoLeftItsRadius()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         Host.Build(() => Scenes.Box("Ledge", -20, 3.5f, 2, 1, LayerMask.NameToLayer("Ground")));
         player.transform.position = new Vector3(-20, 5, 0);
         WalkingPumpkinAI pumpkin = Enemy<WalkingPumpkinAI>(-16, p => p.MoveSpeed = new Vector2(2, 2), melee: false);

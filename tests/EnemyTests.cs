@@ -131,23 +131,30 @@ public class EnemyTests : GameTest
     [Fact]
     public void MeleeEnemyWalksUpAndHitsIsInterruptedByAHitAndOnDeathScoresDropsAndIsRemoved()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         GameObject enemy = Spawn(Scenes.MeleeEnemy, -17.5f, 1);
         enemy.GetComponent<AI>().ChanceToDropItem = 1;
         Health playerHealth = player.GetComponent<Health>(), health = enemy.GetComponent<Health>();
         CharacterAttackController attack = enemy.GetComponent<CharacterAttackController>();
 
+        int left = 10 - attack.AttackDamage;
         Assert.True(RunUntil(() => playerHealth.CurrentHealth < 10));
-        Assert.Equal(9, playerHealth.CurrentHealth);
+        Assert.Equal(left, playerHealth.CurrentHealth);
         Assert.InRange(enemy.transform.position.x - player.transform.position.x, 1f, 1.2f);
 
         // The enemy's next swing has begun; the player's lands first and cancels it.
         Host.Run(0.55f);
         Tap("Attack", 40);
         Assert.Equal(2, health.CurrentHealth);
-        Assert.Equal(9, playerHealth.CurrentHealth);
-        Tap("Attack", 40);
-        Tap("Attack", 20);
+        Assert.Equal(left, playerHealth.CurrentHealth);
+        for (int i = 0; i < 2; i++)
+        {
+            // Held for a physics step: a one-frame press can fall between two steps.
+            Host.Hold("Attack");
+            Host.Frames(3);
+            Host.Release("Attack");
+            Host.Frames(i == 0 ? 37 : 17);
+        }
 
         Assert.Equal(50, GameState.Score);
         Assert.Contains("+50", Texts());
@@ -191,7 +198,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void GhostDriftsToAPointInViewShootsThePlayerWaitsAndDriftsAgain()
     {
-        GameObject player = StartLevel();
+        GameObject player = StartQuietLevel();
         GameObject ghost = Spawn(Host.Prefab(() =>
         {
             GameObject go = Scenes.Box("Ghost", 0, 0, 1, 1, Layer("Enemy"), "Enemy");

@@ -15,6 +15,8 @@ public abstract class GameTest
         GameState.CurrentHealth = 0;
         GameState.CurrentPower = 0;
         GameState.Player = null;
+        GameState.Volume = 10;
+        typeof(GameState).GetField("_brightness", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 5);
     }
 
     /// <summary>MainMenu loaded and one frame run: GameInitializer has set up GameState and GUIState.</summary>
@@ -32,6 +34,16 @@ public abstract class GameTest
         Host.LoadScene(level);
         Host.Run(1.2f);
         return GameState.Player;
+    }
+
+    /// <summary>A level as StartLevel gives it, with its enemy spawner off and the enemy it spawned removed.</summary>
+    protected static GameObject StartQuietLevel(CharacterName character = CharacterName.Sam)
+    {
+        GameObject player = StartLevel(character);
+        foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy")) Object.Destroy(enemy);
+        GameObject.Find("EnemySpawnController").SetActive(false);
+        Host.Frame();
+        return player;
     }
 
     /// <summary>The text of every label and box drawn in the last frame.</summary>

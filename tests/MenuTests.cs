@@ -108,12 +108,6 @@ public class MenuTests : GameTest
         PlayerPrefs.SetInt("volume", 3);
         PlayerPrefs.SetInt("brightness", 5);
         GameObject menu = OpenMenu(down: 1);
-        // The example's menu object holds ConfirmScreen ahead of MainMenuScreen (RequireComponent adds
-        // it first): then the dialog's cancel re-enables the menu before the same press reaches it,
-        // and "no"/back reopen the dialog or go to the splash. The game needs the menu first.
-        ConfirmScreen dialog = menu.GetComponent<ConfirmScreen>();
-        Object.DestroyImmediate(dialog);
-        Scenes.Add<ConfirmScreen>(menu, c => { c.Background = dialog.Background; c.enabled = false; });
         Assert.Equal(new[] { "new game" }, Selected());
 
         Tap("Jump");
@@ -198,7 +192,7 @@ public class MenuTests : GameTest
         Assert.True(credits.activeSelf);
         Assert.False(menu.activeSelf);
 
-        float step = GUIState.ScreenHeight / 60; // ScrollSpeed 100: one screen height a second
+        float step = GUIState.ScreenHeight * credits.GetComponent<CreditsScreen>().ScrollSpeed / 100 / 60;
         System.Func<float> y = () => Host.Gui.First(c => c.Text != null && c.Text.StartsWith("Talvito")).Rect.y;
         float y0 = y();
         Host.Frame();
@@ -217,7 +211,7 @@ public class MenuTests : GameTest
         Assert.Equal(step, y0 - y(), 2);
 
         Host.Press("Jump");
-        Host.Run(2f);
+        Host.Run(1000f / 8 / credits.GetComponent<CreditsScreen>().ScrollSpeed);
         Assert.False(credits.activeSelf);
         Assert.True(menu.activeSelf);
 

@@ -5,14 +5,6 @@ using Xunit;
 public class WorldTests : GameTest
 {
     /// <summary>A level with its first spawned enemy taken away, so nothing walks into the test.</summary>
-    private static GameObject Level()
-    {
-        GameObject player = StartLevel();
-        foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy")) Object.Destroy(enemy);
-        Host.Frame();
-        return player;
-    }
-
     private static GameObject Trigger(string name, float x, float y = 1)
     {
         return Scenes.Box(name, x, y, 1, 2, 0, "Untagged", true);
@@ -34,7 +26,7 @@ public class WorldTests : GameTest
     [Fact]
     public void WalkingRightHealsTakesCandyPassesItsBlockerAndPowerFillsAndCandyStaysGoneAfterReload()
     {
-        GameObject player = Level();
+        GameObject player = StartQuietLevel();
         Health health = player.GetComponent<Health>();
         health.SetCurrentHealth(3);
         ScoreBlocker blocker = null;
@@ -67,7 +59,7 @@ public class WorldTests : GameTest
     [Fact]
     public void DialogueLinesPauseTheGameTurnOnlyAfterTheDelayThenAllResumesAndTheTriggerStaysGone()
     {
-        GameObject player = Level();
+        GameObject player = StartQuietLevel();
         var input = player.GetComponent<CharacterInputController>();
         Host.Build(() => Scenes.Add<MultiLineDialogueTrigger>(Trigger("Talk", -18), t => t.Dialogues = new[] { "who goes there?", "a friend." }));
 
@@ -103,7 +95,7 @@ public class WorldTests : GameTest
     [Fact]
     public void EnteringSwitchesObjectsContactDamageHurtsBothSidesAndADeathSwitchesItsObjects()
     {
-        GameObject player = Level();
+        GameObject player = StartQuietLevel();
         GameObject wall = null, lamp = null, door = null, bars = null, guard = null;
         Host.Build(() =>
         {
@@ -141,7 +133,7 @@ public class WorldTests : GameTest
     [Fact]
     public void UpInsideASublevelDoorCarriesHealthAndPowerFadesLoadsItAndTheWayBackReturnsToTheDoor()
     {
-        GameObject player = Level();
+        GameObject player = StartQuietLevel();
         player.GetComponent<Health>().SetCurrentHealth(6);
         player.GetComponent<Power>().SetCurrentPower(0.5f);
         GameObject arrow = null;
@@ -183,7 +175,7 @@ public class WorldTests : GameTest
     [Fact]
     public void ARescuedCharacterUnlocksOnlyAfterItsGuardianDiesRunsOffFadingAndIsGoneNextLoad()
     {
-        GameObject player = Level();
+        GameObject player = StartQuietLevel();
         GameObject guard = null, josh = null;
         Host.Build(() =>
         {
@@ -229,7 +221,7 @@ public class WorldTests : GameTest
     [Fact]
     public void AScoreBlockerStopsThePlayerUntilScoreAndItemAreBothMetThenTurnsToATrigger()
     {
-        GameObject player = Level();
+        GameObject player = StartQuietLevel();
         ScoreBlocker blocker = null;
         Host.Build(() => blocker = Blocker(-18, 100, "candy", false));
         for (int step = 0; step < 2; step++)
@@ -252,7 +244,7 @@ public class WorldTests : GameTest
     [Fact]
     public void ABossKeyUnlocksItsAreaWithTextAndIsGoneAtLoadWhileARepeatSweetReturnsAndCandyIsKeptPerScene()
     {
-        GameObject player = Level();
+        GameObject player = StartQuietLevel();
         System.Action build = () =>
         {
             Collectible key = Scenes.Pickup("Key", new Vector3(-18, 0.5f, 0), 0, false, false).transform.Find("Item").GetComponent<Collectible>();
@@ -286,7 +278,7 @@ public class WorldTests : GameTest
     [Fact]
     public void DeathLinesComeAtDeathOrAtRemovalButNotAtUnloadAndARepeatTriggerSpeaksItsOverrideEachEntry()
     {
-        Level();
+        StartQuietLevel();
         Host.Build(() =>
         {
             foreach (var (x, delay, line) in new[] { (5f, false, "argh"), (10f, true, "later"), (15f, true, "never") })
@@ -325,7 +317,7 @@ public class WorldTests : GameTest
     [Fact]
     public void OnOffSwitchesRepeatUnlessPlayOnceAnObjectInBothListsEndsOnAndPlayersSpikesSparePlayers()
     {
-        GameObject player = Level();
+        GameObject player = StartQuietLevel();
         GameObject a = null, b = null, c = null;
         Host.Build(() =>
         {
@@ -356,7 +348,7 @@ public class WorldTests : GameTest
     [Fact]
     public void BossAndMenuDoorsLoadTheirScenesAfterTheFadeRememberingNoDoorAndAutoLoadLoadsWhenTurnedOn()
     {
-        Level();
+        StartQuietLevel();
         Host.Build(() => Scenes.Add<BossTransition>(Trigger("BossDoor", -18), t => t.LevelToTransitionTo = BossLevel.Boss3));
         Host.SetAxis("Horizontal", 1);
         Host.Run(0.3f);
@@ -388,7 +380,7 @@ public class WorldTests : GameTest
     [Fact]
     public void ALockedCharacterWithoutAGuardianIsRescuedAtOnceAndRunsTheWayItFaces()
     {
-        Level();
+        StartQuietLevel();
         GameObject chris = null;
         Host.Build(() =>
         {

@@ -190,9 +190,12 @@ namespace UnityEngine
                     if (a.id >= b.id || Ignored(a, b)) continue;
                     Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if ((ra == null && rb == null) || ra == rb) continue;
+                    // As in Unity, solid contacts need a body that is not kinematic.
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
                     if (Overlap(a.Center.x, a.Half.x, b.Center.x, b.Half.x) >= -Touch
                         && Overlap(a.Center.y, a.Half.y, b.Center.y, b.Half.y) >= -Touch)
-                        now[(a, b)] = a.isTrigger || b.isTrigger;
+                        now[(a, b)] = trigger;
                 }
 
             var previous = _contacts;
