@@ -20,7 +20,7 @@ public static class Program
 
     public static void Main(string[] args)
     {
-        Host.Reset(Path.Combine(Directory.GetCurrentDirectory(), "savegame.prefs.json"));
+        Host.Reset(Path.Combine(Directory.GetCurrentDirectory(), "savegame.prefs"));
         Host.Loaded += name => Console.WriteLine("[scene] " + name);
         Scenes.Register();
         Host.LoadScene("MainMenu");

@@ -30,7 +30,7 @@ public class ExampleTests : GameTest
             Directory.SetCurrentDirectory(here);
         }
         string text = output.ToString();
-        string save = File.ReadAllText(Path.Combine(folder, "savegame.prefs.json"));
+        string save = File.ReadAllText(Path.Combine(folder, "savegame.prefs"));
         Directory.Delete(folder, true);
 
         Assert.Contains("  new game  (red)", text);

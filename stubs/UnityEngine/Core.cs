@@ -48,14 +48,12 @@ namespace UnityEngine
         internal static bool quitRequested;
         public static int targetFrameRate { get; set; }
         public static int loadedLevel { get { return Engine.sceneOrder.IndexOf(Engine.currentScene); } }
-        public static string loadedLevelName { get { return Engine.currentScene; } }
         public static void LoadLevel(string name) { Engine.RequestLoad(name); }
         public static void Quit() { quitRequested = true; }
     }
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
         public static void LogError(object message)
         {
             Host.errors.Add(message.ToString());

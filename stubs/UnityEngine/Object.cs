@@ -173,7 +173,6 @@ namespace UnityEngine
             get { return enabledFlag; }
             set { if (enabledFlag != value) { enabledFlag = value; Engine.EnabledChanged(this); } }
         }
-        public bool isActiveAndEnabled { get { return enabledFlag && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -197,7 +196,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class Transform : Component, IEnumerable
+    public sealed class Transform : Component
     {
         private Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -223,8 +222,6 @@ namespace UnityEngine
         internal void SetParentRaw(Transform p) { _parent = p; p.children.Add(this); }
 
         public Transform root { get { return _parent == null ? this : _parent.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         public Vector3 lossyScale
         {
@@ -253,7 +250,5 @@ namespace UnityEngine
             return current;
         }
         public Transform FindChild(string name) { return Find(name); }
-
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 }

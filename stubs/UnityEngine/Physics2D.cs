@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force }
-
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
