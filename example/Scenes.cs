@@ -337,10 +337,33 @@ public static class Scenes
         });
     }
 
+    /// <summary>The level's camera: following the player, with the HUD and the ten heart slots.</summary>
+    public static GameObject LevelCamera(float x)
+    {
+        GameObject cam = MainCamera(x);
+        Add<CameraFollow>(cam);
+        Add<InGameHUD>(cam, h => h.GuiTexture = Tex("bar"));
+        GameObject hearts = Child(cam, "HealthUI");
+        for (int i = 1; i <= 10; i++)
+        {
+            GameObject slot = Child(hearts, "HealthSlot" + i);
+            foreach (string state in new[] { "Health_Full", "Health_Half", "Health_Empty" }) Add<Animator>(Child(slot, state));
+        }
+        Add<HealthUI>(hearts);
+        return cam;
+    }
+
+    /// <summary>Ground from x -30 to 30, its top at y 0, between the level's two edges.</summary>
+    public static void LevelGround()
+    {
+        Box("Ground", 0, -0.5f, 60, 1, LayerMask.NameToLayer("Ground"), "Ground");
+        Box("Left", -30, 5, 1, 20, 0, "LevelEnd");
+        Box("Right", 30, 5, 1, 20, 0, "LevelEnd");
+    }
+
     public static void BuildLevel(MajorLevel name)
     {
         Singletons();
-        int groundLayer = LayerMask.NameToLayer("Ground");
         var levelObject = new GameObject("Level");
         Level level = Add<Level>(levelObject, l =>
         {
@@ -357,21 +380,9 @@ public static class Scenes
         menu.OptionsScreen = options.gameObject;
         level.InGameMenu = menu.gameObject;
 
-        GameObject cam = MainCamera(-20);
-        Add<CameraFollow>(cam);
-        Add<InGameHUD>(cam, h => h.GuiTexture = Tex("bar"));
-        GameObject hearts = Child(cam, "HealthUI");
-        for (int i = 1; i <= 10; i++)
-        {
-            GameObject slot = Child(hearts, "HealthSlot" + i);
-            foreach (string state in new[] { "Health_Full", "Health_Half", "Health_Empty" }) Add<Animator>(Child(slot, state));
-        }
-        Add<HealthUI>(hearts);
-
-        Box("Ground", 0, -0.5f, 60, 1, groundLayer, "Ground");
+        LevelCamera(-20);
+        LevelGround();
         Box("Platform", 6, 2.25f, 4, 0.5f, LayerMask.NameToLayer("Platform"));
-        Box("Left", -30, 5, 1, 20, 0, "LevelEnd");
-        Box("Right", 30, 5, 1, 20, 0, "LevelEnd");
 
         level.EnemySpawner = Add<EnemySpawnController>(new GameObject("EnemySpawnController"), s =>
         {

@@ -212,23 +212,8 @@ public class MiscTests : GameTest
         level.Player = Scenes.BuildCharacter(CharacterName.Sam);
         level.Player.transform.position = new Vector3(-5, 1, 0);
 
-        var cam = new GameObject("Main Camera") { tag = "MainCamera" };
-        cam.transform.position = new Vector3(-5, 4.5f, -10);
-        Scenes.Add<Camera>(cam);
-        Scenes.Add<CameraFollow>(cam);
-        Scenes.Add<InGameHUD>(cam, h => h.GuiTexture = Scenes.Tex("bar"));
-        GameObject hearts = Scenes.Child(cam, "HealthUI");
-        for (int i = 1; i <= 10; i++)
-        {
-            GameObject slot = Scenes.Child(hearts, "HealthSlot" + i);
-            foreach (string state in new[] { "Health_Full", "Health_Half", "Health_Empty" }) Scenes.Add<Animator>(Scenes.Child(slot, state));
-        }
-        Scenes.Add<HealthUI>(hearts);
-
-        int ground = LayerMask.NameToLayer("Ground");
-        Scenes.Box("Ground", 0, -0.5f, 60, 1, ground, "Ground");
-        Scenes.Box("Left", -30, 5, 1, 20, ground, "LevelEnd");
-        Scenes.Box("Right", 30, 5, 1, 20, ground, "LevelEnd");
+        Scenes.LevelCamera(-5);
+        Scenes.LevelGround();
         var spawner = new GameObject("enemyspawncontroller");
         Scenes.Add<EnemySpawnController>(spawner, s =>
         {
