@@ -32,8 +32,7 @@ namespace UnityStandardAssets.CrossPlatformInput
         }
 
         /// <summary>Down for one frame: the one after the press, so every reader sees it whatever
-        /// its order against the presser's Update, even when the button was released since (a tap),
-        /// as in Standard Assets.</summary>
+        /// its order against the presser's Update, even when the button was released since (a tap).</summary>
         public static bool GetButtonDown(string name)
         {
             return (_buttons.TryGetValue(name, out VirtualButton b) && b.pressedFrame == Time.frameCount - 1)
