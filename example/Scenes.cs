@@ -313,7 +313,7 @@ public static class Scenes
         intro.Scenes = new[]
         {
             new[] { "it was a dark and stormy night.", "the farm had gone quiet." },
-            new[] { "something was moving in the barn." },
+            new[] { "something was moving in the shed." },
         }.Select((lines, i) =>
         {
             IntroScene page = Menu<IntroScene>("Page" + (i + 1), false);

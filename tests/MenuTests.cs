@@ -193,7 +193,7 @@ public class MenuTests : GameTest
         Assert.False(menu.activeSelf);
 
         float step = GUIState.ScreenHeight * credits.GetComponent<CreditsScreen>().ScrollSpeed / 100 / 60;
-        System.Func<float> y = () => Host.Gui.First(c => c.Text != null && c.Text.StartsWith("Talvito")).Rect.y;
+        System.Func<float> y = () => Host.Gui.First(c => c.Kind == "Label").Rect.y; // the titles column
         float y0 = y();
         Host.Frame();
         Assert.Equal(step, y0 - y(), 2);
@@ -240,7 +240,7 @@ public class MenuTests : GameTest
         Assert.DoesNotContain("the farm had gone quiet.", Texts());
         Host.Run(1f);
         Host.Run(1f);
-        Assert.Contains("something was moving in the barn.", Texts());
+        Assert.Contains("something was moving in the shed.", Texts());
         Assert.Equal("Intro", Host.SceneName);
         Tap("Jump");
         Host.Run(1f);

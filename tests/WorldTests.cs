@@ -248,14 +248,14 @@ public class WorldTests : GameTest
         System.Action build = () =>
         {
             Collectible key = Scenes.Pickup("Key", new Vector3(-18, 0.5f, 0), 0, false, false).transform.Find("Item").GetComponent<Collectible>();
-            key.UnlockLevel = true; key.LevelToUnlock = BossLevel.Boss2; key.PickupText = "the barn is open";
+            key.UnlockLevel = true; key.LevelToUnlock = BossLevel.Boss2; key.PickupText = "the gate is open";
             Scenes.Add<ScoreTrigger>(Scenes.Box("Sweet", -16, 0.5f, 0.5f, 0.5f), t => { t.ScoreValue = 10; t.SpawnOnce = false; });
         };
         Host.Build(build);
         Host.SetAxis("Horizontal", 1);
         Host.Frames(20);
         Assert.True(GameState.IsLevelUnlocked("Boss2"));
-        Assert.Contains("the barn is open", Texts());
+        Assert.Contains("the gate is open", Texts());
         Turn("Attack");
         Host.Frames(30);
         Assert.Equal(10, GameState.Score);
