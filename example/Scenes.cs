@@ -13,7 +13,7 @@ public static class Scenes
     /// <summary>Project settings, prefabs and every scene the game loads; MainMenu comes first.</summary>
     public static void Register()
     {
-        int ground = LayerMask.NameToLayer("Ground"), platform = LayerMask.NameToLayer("Platform");
+        int platform = LayerMask.NameToLayer("Platform");
         int enemy = LayerMask.NameToLayer("Enemy"), player = LayerMask.NameToLayer("Player");
         int deadEnemy = LayerMask.NameToLayer("DeadEnemy"), ignoreEnemy = LayerMask.NameToLayer("IgnoreEnemy");
         // A player drops through platforms and walks through enemies and their bodies.
@@ -95,7 +95,7 @@ public static class Scenes
         return go;
     }
 
-    /// <summary>A pickup under a holder with a body, so it can be dropped and land.</summary>
+    /// <summary>A pickup under a holder; the holder of a dropped one has a body, so it lands.</summary>
     public static GameObject Pickup(string name, Vector3 at, int heal, bool power, bool withBody)
     {
         GameObject holder = Box(name, at.x, at.y, 0.5f, 0.5f);
