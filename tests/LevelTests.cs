@@ -258,6 +258,9 @@ public class LevelTests : GameTest
         Host.SetAxis("Horizontal", -1);
         Host.Run(1f);
         Assert.InRange(cam.position.x - At.x, -5f, -3f);
+        Host.SetAxis("Horizontal", 0);
+        Host.Run(1f);
+        Assert.Equal(At.x - 5, cam.position.x, 2);
 
         GameState.Player.transform.position = new Vector3(25, 1, 0);
         Host.SetAxis("Horizontal", 0);

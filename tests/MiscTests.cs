@@ -334,8 +334,8 @@ public class MiscTests : GameTest
         for (int i = 0; i < 900; i++)
         {
             Host.Frame();
-            minY = Mathf.Min(minY, bob.position.y); maxY = Mathf.Max(maxY, bob.position.y);
-            minX = Mathf.Min(minX, sway.position.x); maxX = Mathf.Max(maxX, sway.position.x);
+            minY = System.Math.Min(minY, bob.position.y); maxY = System.Math.Max(maxY, bob.position.y);
+            minX = System.Math.Min(minX, sway.position.x); maxX = System.Math.Max(maxX, sway.position.x);
         }
         Assert.InRange(maxY - 2, 0.2f, 0.26f);
         Assert.InRange(2 - minY, 0.2f, 0.26f);

@@ -34,7 +34,6 @@ namespace UnityEngine
         public Color TextColor;
         public TextAnchor Alignment;
         public int FontSize;
-        public int Depth;
         public override string ToString() { return Kind + " " + Text; }
     }
 
@@ -55,7 +54,7 @@ namespace UnityEngine
         {
             calls.Add(new GuiCall
             {
-                Kind = kind, Rect = rect, Text = text, Texture = texture, Color = color, Depth = depth,
+                Kind = kind, Rect = rect, Text = text, Texture = texture, Color = color,
                 TextColor = _skin.label.normal.textColor, Alignment = _skin.label.alignment, FontSize = _skin.label.fontSize
             });
         }

@@ -67,32 +67,26 @@ namespace UnityEngine
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 
-        /// <summary>Critically damped spring towards target, reaching it in about smoothTime.</summary>
+        /// <summary>A critically damped spring towards target, x'' = -w^2 x - 2w x' with w = 2 / smoothTime,
+        /// stepped exactly over deltaTime: x(t) = (x0 + (v0 + w x0) t) e^(-wt). It closes on the
+        /// target in about smoothTime and comes to rest there.</summary>
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
             float dt = Time.deltaTime;
             if (dt <= 0f) return current;
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime, k = omega * dt;
-            float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-            Vector3 change = current - target;
-            Vector3 temp = (currentVelocity + omega * change) * dt;
-            currentVelocity = (currentVelocity - omega * temp) * decay;
-            Vector3 result = target + (change + temp) * decay;
-            // Never overshoot the target.
-            if (Dot(target - current, result - target) > 0f) { result = target; currentVelocity = zero; }
-            return result;
+            float w = 2f / Math.Max(0.0001f, smoothTime), decay = (float)Math.Exp(-w * dt);
+            Vector3 offset = current - target, c = currentVelocity + w * offset;
+            currentVelocity = (currentVelocity - c * (w * dt)) * decay;
+            return target + (offset + c * dt) * decay;
         }
-
-        private static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
     }
 
     /// <summary>Rotations are stored as Euler angles only; nothing rotates.</summary>
     public struct Quaternion
     {
-        public Vector3 eulerAngles;
+        internal Vector3 euler;
         public static Quaternion identity { get { return new Quaternion(); } }
-        public static Quaternion Euler(float x, float y, float z) { return new Quaternion { eulerAngles = new Vector3(x, y, z) }; }
+        public static Quaternion Euler(float x, float y, float z) { return new Quaternion { euler = new Vector3(x, y, z) }; }
     }
 
     public struct Color

@@ -44,7 +44,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { _parameters[name] = value; }
         public bool GetBool(string name) { return _parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
-        public float GetFloat(string name) { return _parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void Play(string stateName, int layer, float normalizedTime) { }
     }
 

@@ -18,7 +18,6 @@ namespace UnityEngine
     {
         public readonly Type[] Types;
         public RequireComponent(Type type) { Types = new[] { type }; }
-        public RequireComponent(Type type, Type type2) { Types = new[] { type, type2 }; }
     }
 
     public class Object
@@ -80,7 +79,6 @@ namespace UnityEngine
         }
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;

@@ -54,15 +54,11 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-        public Transform transform { get { return gameObject.transform; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float fraction { get; internal set; }
-        public float distance { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
@@ -146,7 +142,7 @@ namespace UnityEngine
                 if (hit && enter < bestT)
                 {
                     bestT = enter;
-                    best = new RaycastHit2D { collider = c, point = start + d * enter, fraction = enter, distance = d.magnitude * enter };
+                    best = new RaycastHit2D { collider = c };
                 }
             }
             return best;

@@ -60,8 +60,6 @@ namespace UnityEngine
             _pixels = new Color[width * height];
         }
 
-        public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
-
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             if (x < 0 || y < 0 || x + blockWidth > width || y + blockHeight > height)
