@@ -13,6 +13,8 @@ public static class Program
     {
         { "jump", "Jump" }, { "attack", "Attack" }, { "special", "Special" }, { "escape", "Escape" },
     };
+    /// <summary>A key or a finger is down for several frames: 0.1 s, so a press meets a physics step.</summary>
+    private const int PressFrames = 6;
     private static readonly Dictionary<string, (string axis, float value)> Directions = new Dictionary<string, (string, float)>
     {
         { "up", ("Vertical", 1) }, { "down", ("Vertical", -1) }, { "left", ("Horizontal", -1) }, { "right", ("Horizontal", 1) },
@@ -57,13 +59,15 @@ public static class Program
                                                 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float y):
                 Host.SetTouches(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
                 Run(1);
+                Host.SetTouches(new Touch { position = new Vector2(x, y), phase = TouchPhase.Stationary });
+                Run(PressFrames - 1);
                 Host.SetTouches(new Touch { position = new Vector2(x, y), phase = TouchPhase.Ended });
                 Run(1);
                 Host.SetTouches();
                 Run(8);
                 return true;
             default:
-                return words.Length == 1 && Input(words[0], 1);
+                return words.Length == 1 && Input(words[0], PressFrames);
         }
     }
 

@@ -95,11 +95,12 @@ public static class Scenes
         return go;
     }
 
-    /// <summary>A pickup under a holder; the holder of a dropped one has a body, so it lands.</summary>
+    /// <summary>A pickup under a holder; the holder of a dropped one has a body, so it lands. Its
+    /// mass makes AI.Hook_Die's push a hop that lands within about two units of the enemy.</summary>
     public static GameObject Pickup(string name, Vector3 at, int heal, bool power, bool withBody)
     {
         GameObject holder = Box(name, at.x, at.y, 0.5f, 0.5f);
-        if (withBody) Add<Rigidbody2D>(holder);
+        if (withBody) Add<Rigidbody2D>(holder, b => b.mass = 20);
         else holder.GetComponent<BoxCollider2D>().enabled = false;
         GameObject item = Child(holder, "Item");
         Add<BoxCollider2D>(item, c => c.isTrigger = true);
@@ -107,13 +108,14 @@ public static class Scenes
         return holder;
     }
 
+    /// <summary>A shot; light, so a player's shot (force ProjectileTravelSpeed x 10) flies at 10 units/s.</summary>
     public static GameObject Projectile(string name, int layer)
     {
         return Host.Prefab(() =>
         {
             var go = new GameObject(name) { layer = layer };
             Add<SpriteRenderer>(go);
-            Add<Rigidbody2D>(go, b => b.gravityScale = 0);
+            Add<Rigidbody2D>(go, b => { b.gravityScale = 0; b.mass = 0.2f; });
             Add<BoxCollider2D>(go, c => { c.size = new Vector2(0.3f, 0.3f); c.isTrigger = true; });
             Add<Projectile>(go, p => p.Duration = 2f);
             return go;

@@ -26,6 +26,7 @@ public class StoneDemonAI : AI {
 		// Once killed it stays dead when the scene is reloaded; see DoNotSpawnAgain in Hook_Die.
 		if (GameState.HasObjectAlreadySpawned(gameObject)) {
 			Destroy(gameObject);
+			enabled = false;
 			return;
 		}
 

@@ -126,6 +126,7 @@ public class BossTests : GameTest
         demon = Enemy<StoneDemonAI>(-12, d => { });
         Host.Frame();
         Assert.True(demon == null);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

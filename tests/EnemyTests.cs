@@ -160,9 +160,13 @@ public class EnemyTests : GameTest
         Assert.Contains("+50", Texts());
         Assert.Equal(Layer("DeadEnemy"), enemy.layer);
         Assert.Equal("Untagged", enemy.tag);
-        Assert.NotNull(GameObject.Find("HeartDrop(Clone)"));
+        GameObject drop = GameObject.Find("HeartDrop(Clone)");
+        Assert.NotNull(drop);
         Host.Run(1.8f);
         Assert.True(enemy != null);
+        // The drop hopped and landed on the ground near where the enemy died.
+        Assert.Equal(0.25f, drop.transform.position.y, 2);
+        Assert.InRange(Math.Abs(drop.transform.position.x - enemy.transform.position.x), 0f, 3f);
         Host.Run(0.3f);
         Assert.True(enemy == null);
         Assert.Empty(Host.Errors);

@@ -19,7 +19,7 @@ public class ExampleTests : GameTest
             Directory.SetCurrentDirectory(folder);
             Console.SetIn(new StringReader(string.Join("\n",
                 "wait 7", "jump", "attack", "wait 2", "jump", "jump", "wait 2", "jump", "wait 2",
-                "hold right 1.5", "escape", "down", "down", "attack", "nonsense", "quit")));
+                "hold right 1.5", "wait 1.08", "attack", "wait 1.02", "touch 1810 405", "wait 1", "escape", "down", "down", "attack", "nonsense", "quit")));
             Console.SetOut(output);
             Program.Main(new string[0]);
         }
@@ -39,6 +39,9 @@ public class ExampleTests : GameTest
         Assert.Contains("[scene] Tutorial", text);
         Assert.Contains("  [Tutorial] player P_Sam(Clone) at (-20.0, 1.0, 0.0), health 10/10, power 0 %, score 0", text);
         Assert.Contains("  +4  (green)", text);
+        // A key and a finger on the attack button each hit, though a one-frame press at these
+        // moments would fall between two physics steps.
+        Assert.Contains("  enemy Skeleton(Clone) at (-9.8, 1.0, 0.0), health 1", text);
         Assert.Contains("  save and exit  (red)", text);
         Assert.Contains("[scene] MainMenu\n[sound] menu select\n[song] main menu song", text.Replace("\r", ""));
         Assert.Contains("commands: up, down", text);

@@ -112,10 +112,11 @@ public class LevelTests : GameTest
     {
         GameObject player = StartLevel(CharacterName.Josh);
         GameObject enemy = null;
-        Host.Build(() => enemy = EnemyAt(-17));
+        Host.Build(() => enemy = EnemyAt(-10));
         Tap("Attack", 12);
         GameObject bullet = GameObject.Find("Bullet(Clone)");
         Assert.True(bullet.GetComponent<Rigidbody2D>().velocity.x > 0);
+        // Across most of the screen, well within the shot's two seconds.
         Host.Run(1f);
         Assert.True(bullet == null);
         Assert.Equal(1, enemy.GetComponent<Health>().CurrentHealth);

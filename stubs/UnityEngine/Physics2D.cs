@@ -12,9 +12,10 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float gravityScale { get; set; } = 1f;
         public bool isKinematic { get; set; }
+        public float mass { get; set; } = 1f;
 
-        /// <summary>A force on a body of mass 1 over one physics step.</summary>
-        public void AddForce(Vector2 force) { velocity += force * Time.fixedDeltaTime; }
+        /// <summary>A force over one physics step: the velocity changes by force / mass times the step.</summary>
+        public void AddForce(Vector2 force) { velocity += force / mass * Time.fixedDeltaTime; }
     }
 
     public class Collider2D : Behaviour
