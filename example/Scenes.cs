@@ -16,10 +16,12 @@ public static class Scenes
         int platform = LayerMask.NameToLayer("Platform");
         int enemy = LayerMask.NameToLayer("Enemy"), player = LayerMask.NameToLayer("Player");
         int deadEnemy = LayerMask.NameToLayer("DeadEnemy"), ignoreEnemy = LayerMask.NameToLayer("IgnoreEnemy");
-        // A player drops through platforms and walks through enemies and their bodies.
+        // A player drops through platforms and walks through enemies; a body meets only ground, platforms and bodies.
         Physics2D.IgnoreLayerCollision(player, platform);
         Physics2D.IgnoreLayerCollision(player, enemy);
         Physics2D.IgnoreLayerCollision(player, deadEnemy);
+        Physics2D.IgnoreLayerCollision(0, deadEnemy);
+        Physics2D.IgnoreLayerCollision(enemy, deadEnemy);
         Physics2D.IgnoreLayerCollision(ignoreEnemy, enemy);
         Physics2D.IgnoreLayerCollision(ignoreEnemy, deadEnemy);
 

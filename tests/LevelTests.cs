@@ -121,6 +121,16 @@ public class LevelTests : GameTest
         Assert.True(bullet == null);
         Assert.Equal(1, enemy.GetComponent<Health>().CurrentHealth);
         Assert.Equal(0.1f, player.GetComponent<Power>().CurrentPower, 3);
+
+        // A shot fired after the kill passes the body: no power for it.
+        Tap("Attack", 12);
+        Host.Run(1f);
+        Assert.Equal(0.2f, player.GetComponent<Power>().CurrentPower, 3);
+        Tap("Attack", 12);
+        bullet = GameObject.Find("Bullet(Clone)");
+        Host.Run(0.3f);
+        Assert.True(bullet != null && bullet.transform.position.x > enemy.transform.position.x);
+        Assert.Equal(0.2f, player.GetComponent<Power>().CurrentPower, 3);
         Assert.Empty(Host.Errors);
     }
 
