@@ -108,8 +108,8 @@ public class AI : MonoBehaviour
         }
 
         // One roll decides whether anything drops; when it passes, exactly NumOfItemsToDrop items
-        // spawn, each picked at random.
-        if (Random.Range(0.0f, 1.0f) < ChanceToDropItem)
+        // spawn, each picked at random. An enemy with nothing to drop skips it.
+        if (Random.Range(0.0f, 1.0f) < ChanceToDropItem && ItemsToDrop.Length > 0)
         {
             for(int i = 0; i < NumOfItemsToDrop; ++i)
             {

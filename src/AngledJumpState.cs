@@ -145,6 +145,11 @@ public class AngledJumpState : CharacterState
 			// Reaching the level end marker cuts the jump short so the shockwave lands on it.
 			BeginFall();
 		}
+		// Ground still overlapped when the fall begins sends no new enter, so it lands here
+		else if ( _isFalling && other.tag.Equals( "Ground" ) )
+		{
+			FinishState();
+		}
 	}
 	
 	/// <summary>

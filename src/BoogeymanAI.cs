@@ -104,6 +104,8 @@ public class BoogeymanAI : BossAI
 
     protected override void Update()
     {
+        base.Update();
+
         if (_showFlash)
         {
             _timerFlash += Time.deltaTime;

@@ -111,7 +111,7 @@ public class CandycornScarecrowAI : BossAI
         {
             _distanceToPlayer = transform.position.x - player.transform.position.x;
 
-            float direction = -1 * _distanceToPlayer / Mathf.Abs(_distanceToPlayer);
+            float direction = -1 * Mathf.Sign(_distanceToPlayer);
 
             if (Mathf.Abs(_distanceToPlayer) > _attackRange)
             {

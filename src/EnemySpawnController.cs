@@ -56,15 +56,17 @@ public class EnemySpawnController : MonoBehaviour
         if (SpawnPoints.Length > 1)
         {
             float widthToViewPos;
+            int firstIndex = Random.Range(0, SpawnPoints.Length);
+            int tries = 0;
 
-            // Retries until the chosen point is off screen horizontally; with more than one point,
-            // at least one must be off screen or this never ends.
+            // Checks each point once from a random one until one is off screen horizontally; with
+            // every point on screen, the last one checked is used.
             do
             {
-                spawnPointIndex = Random.Range(0, SpawnPoints.Length);
+                spawnPointIndex = (firstIndex + tries) % SpawnPoints.Length;
                 widthToViewPos = Camera.main.WorldToViewportPoint(SpawnPoints[spawnPointIndex].position).x;
             }
-            while(widthToViewPos > 0.0f && widthToViewPos < 1.0f);
+            while(widthToViewPos > 0.0f && widthToViewPos < 1.0f && ++tries < SpawnPoints.Length);
         }
         else
         {

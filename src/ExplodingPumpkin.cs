@@ -7,13 +7,20 @@ public class ExplodingPumpkin : MonoBehaviour
     public int ExplosionDamage = 2;
     public float AnimationLength = 0.25f;
 
+    private bool _hasExploded;
+
 	private void OnCollisionEnter2D(Collision2D other)
     {
-        Explode();
+        // Once only, however many contacts it makes while it floats away.
+        if (!_hasExploded)
+        {
+            Explode();
+        }
     }
     
     protected void Explode()
     {
+        _hasExploded = true;
         // A zero-distance circle cast acts as an overlap test for the Player layer only.
         RaycastHit2D rc = Physics2D.CircleCast(transform.position, ExplosionRadius, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Player"));
 

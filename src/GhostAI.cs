@@ -108,9 +108,8 @@ public class GhostAI : AI {
 
 		// face proper direction
 		Vector3 temp = transform.localScale;
-		// Gives +1 or -1 to flip the sprite. If the target lies straight above or below, x
-		// velocity is 0 and this divides zero by zero.
-		temp.x = _rigidbody.velocity.x / Mathf.Abs(_rigidbody.velocity.x);
+		// Gives +1 or -1 to flip the sprite; straight above or below it faces right.
+		temp.x = Mathf.Sign(_rigidbody.velocity.x);
 		transform.localScale = temp;
 
 		animator.SetFloat("Speed", _moveSpeed);

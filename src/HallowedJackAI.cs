@@ -67,7 +67,7 @@ public class HallowedJackAI : BossAI
 
                 // Here direction points away from the player; it is flipped when approaching or
                 // attacking.
-                float direction = _distanceToPlayer / Mathf.Abs(_distanceToPlayer);
+                float direction = Mathf.Sign(_distanceToPlayer);
 
                 if (Mathf.Abs(_distanceToPlayer) > _attackRange)
                 {

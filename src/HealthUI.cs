@@ -32,10 +32,10 @@ public class HealthUI : MonoBehaviour
 
     public void SetMaxHealth(int amount)
     {
-        // Keeps the first amount/2 slots; an odd amount drops its half point, e.g. 7 keeps three
-        // slots.
-        GameObject[][] newList = new GameObject[amount / 2][];
-        for (int i = 0; i < amount / 2; i++)
+        // Keeps a slot for every two points, rounded up so an odd amount keeps its half heart, e.g.
+        // 7 keeps four slots.
+        GameObject[][] newList = new GameObject[(amount + 1) / 2][];
+        for (int i = 0; i < newList.Length; i++)
         {
             newList[i] = _healthSlots[i];
         }

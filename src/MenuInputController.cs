@@ -164,12 +164,12 @@ public class MenuInputController : MonoBehaviour
 
 
 	/// <summary>
-	/// Restarts the post-input wait and forces a release or a TimeBetweenInputs hold before input
-	/// is read again.
+	/// Restarts the start delay, or without one the post-input wait, which forces a release or a
+	/// TimeBetweenInputs hold before input is read again.
 	/// </summary>
 	public void ResetInputDelay()
 	{
-		_delayDone = false;
+		_delayDone = DelayBeforeInput <= 0;
 		_canProcessInput = false;
 		_inputTimer = 0;
 	}

@@ -203,8 +203,7 @@ public class MobileInput : MonoBehaviour {
                 }
                 else
                 {
-                    // A touch outside every zone releases everything, including input held by
-                    // other fingers.
+                    // A touch outside every zone releases everything that no other finger holds.
                     ClearAllInputs();
                 }
             }
@@ -215,12 +214,45 @@ public class MobileInput : MonoBehaviour {
     private void ClearAllInputs()
     {
         // Passing true with 0 still sets the axis to 0.
-        UpdateHorizontal(0, true);
-        UpdateVertical(0, true);
-        UpdateButton(_btnAttack, false);
-        UpdateButton(_btnJump, false);
-        UpdateButton(_btnSpecial, false);
-        UpdateButton(_btnEscape, false);
+        if (!IsTouched(_rectLeft) && !IsTouched(_rectRight))
+        {
+            UpdateHorizontal(0, true);
+        }
+        if (!IsTouched(_rectUp) && !IsTouched(_rectDown))
+        {
+            UpdateVertical(0, true);
+        }
+        if (!IsTouched(_rectBtnAttack))
+        {
+            UpdateButton(_btnAttack, false);
+        }
+        if (!IsTouched(_rectBtnJump))
+        {
+            UpdateButton(_btnJump, false);
+        }
+        if (!IsTouched(_rectBtnSpecial))
+        {
+            UpdateButton(_btnSpecial, false);
+        }
+        if (!IsTouched(_rectBtnEscape))
+        {
+            UpdateButton(_btnEscape, false);
+        }
+    }
+
+    // whether a finger still down is on that zone
+    private bool IsTouched(Rect zone)
+    {
+        for (int ndx = 0; ndx < Input.touchCount; ndx++)
+        {
+            Touch touch = Input.GetTouch(ndx);
+            if (touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled
+                && zone.Contains(new Vector2(touch.position.x, Screen.height - touch.position.y)))
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     // updates the horizontal value depending on if it's active or not

@@ -75,9 +75,8 @@ public class PigBitchAI : AI {
 
 		// direction normalized to either -1 or 1
 		_direction = (transform.position.x - player.transform.position.x);
-		// Reduces the x difference to -1 or 1 pointing at the player; if both x positions are
-		// equal this is zero over zero.
-		_direction = -1f * (_direction / Mathf.Abs(_direction));
+		// Reduces the x difference to -1 or 1 pointing at the player; at the same x it is -1.
+		_direction = -1f * Mathf.Sign(_direction);
 
 		ChargeParticles.Play();
 	}

@@ -24,14 +24,13 @@ public static class SaveLoadController {
                 areaString += area + ",";
             }
         }
-        // An empty list leaves the old key in place instead of overwriting it, so areas removed
-        // since the last save still load.
+        // Written even when empty, so areas locked again since the last save stay locked.
         if (!string.IsNullOrEmpty(areaString))
         {
             // Drops the trailing comma: "a,b," becomes "a,b".
             areaString = areaString.Substring(0, areaString.Length - 1);
-            PlayerPrefs.SetString("unlocked_areas", areaString);
         }
+        PlayerPrefs.SetString("unlocked_areas", areaString);
 
         // collected items!
         string itemString = string.Empty;
@@ -56,9 +55,10 @@ public static class SaveLoadController {
                 charString += ((int)character)+",";
             }
         }
-        // There is no empty check here, unlike the lists above; with no unlocked character
-        // Substring gets -1 and throws.
-        charString = charString.Substring(0, charString.Length - 1);
+        if (!string.IsNullOrEmpty(charString))
+        {
+            charString = charString.Substring(0, charString.Length - 1);
+        }
         PlayerPrefs.SetString("unlocked_chars", charString);
 
         // save the current score!
@@ -166,10 +166,10 @@ public static class SaveLoadController {
     // erases save data (useful, am i right?)
     public static void ClearSaveData()
     {
-        // Items, play-once objects and options are left behind; a new game after this still sees
-        // them when they are loaded.
+        // Play-once objects and options are left behind; every save writes play-once objects anew.
         PlayerPrefs.DeleteKey("level");
         PlayerPrefs.DeleteKey("unlocked_areas");
+        PlayerPrefs.DeleteKey("collected_items");
         PlayerPrefs.DeleteKey("unlocked_chars");
         PlayerPrefs.DeleteKey("score");
     }

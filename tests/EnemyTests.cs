@@ -83,6 +83,13 @@ public class EnemyTests : GameTest
         Host.Run(1.1f);
         Assert.Equal(2, spawner.CurrentEnemyCount);
         Assert.Equal(4, imps().Length);
+
+        // With every point in view, the next spawn still comes, at one of them.
+        spawner.SpawnPoints[1].position = new Vector3(-14, 1, 0);
+        foreach (GameObject e in imps()) e.GetComponent<Health>().TakeDamage(10);
+        Host.Run(1.1f);
+        Assert.Equal(1, spawner.CurrentEnemyCount);
+        Assert.All(imps(), e => Assert.InRange(e.transform.position.x, -17f, -13f));
         Assert.Empty(Host.Errors);
     }
 
@@ -169,6 +176,14 @@ public class EnemyTests : GameTest
         Assert.InRange(Math.Abs(drop.transform.position.x - enemy.transform.position.x), 0f, 3f);
         Host.Run(0.3f);
         Assert.True(enemy == null);
+
+        // With nothing to drop, a passed roll still leaves the rest of the death in full.
+        GameObject bare = Spawn(Scenes.MeleeEnemy, -10, 1);
+        bare.GetComponent<AI>().ItemsToDrop = new GameObject[0];
+        bare.GetComponent<AI>().ChanceToDropItem = 1;
+        bare.GetComponent<Health>().TakeDamage(10);
+        Assert.Equal(100, GameState.Score);
+        Assert.Equal(Layer("DeadEnemy"), bare.layer);
         Assert.Empty(Host.Errors);
     }
 

@@ -331,6 +331,12 @@ public class LevelTests : GameTest
         Assert.Equal("EEEEEEE---", Hearts());
         Assert.True(GameObject.Find("DeathScreen").activeSelf);
         Assert.Empty(Host.Errors);
+
+        // An odd maximum ends in a half heart.
+        GameState.Characters[(int)CharacterName.Sam].GetComponent<Health>().MaxHealth = 9;
+        StartLevel();
+        Assert.Equal("FFFFH-----", Hearts());
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

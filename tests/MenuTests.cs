@@ -105,6 +105,7 @@ public class MenuTests : GameTest
         PlayerPrefs.SetString("level", "Level2");
         PlayerPrefs.SetInt("score", 700);
         PlayerPrefs.SetString("unlocked_chars", "0,3");
+        PlayerPrefs.SetString("collected_items", "key");
         PlayerPrefs.SetInt("volume", 3);
         PlayerPrefs.SetInt("brightness", 5);
         GameObject menu = OpenMenu(down: 1);
@@ -133,7 +134,7 @@ public class MenuTests : GameTest
         Tap("Jump"); // "yes"
         Assert.Equal("Intro", Host.SceneName);
         Assert.False(SaveLoadController.DoesSaveFileExist());
-        Assert.False(PlayerPrefs.HasKey("score") || PlayerPrefs.HasKey("unlocked_chars"));
+        Assert.False(PlayerPrefs.HasKey("score") || PlayerPrefs.HasKey("unlocked_chars") || PlayerPrefs.HasKey("collected_items"));
         Assert.Equal(3, PlayerPrefs.GetInt("volume"));
         Assert.True(GameState.IsNewGame);
         Assert.False(GameState.IsCharacterUnlocked(CharacterName.Chris));
@@ -276,6 +277,13 @@ public class MenuTests : GameTest
         Assert.False(GameState.IsCharacterUnlocked(CharacterName.Josh));
         Assert.Equal(1234, GameState.Score);
         Assert.Contains("5Ghost", GameState.ObjectsAlreadySpawned);
+
+        // Areas locked again (as at a death) and saved stay locked at the next start.
+        GameState.RelockAllLevels();
+        SaveLoadController.SaveGame();
+        StartGame();
+        SaveLoadController.LoadGame();
+        Assert.False(GameState.IsLevelUnlocked("Boss2"));
         Assert.Empty(Host.Errors);
     }
 

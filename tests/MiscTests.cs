@@ -96,12 +96,16 @@ public class MiscTests : GameTest
         GameState.SetScore(100);
         GameState.CurrentLevelName = "Boss4";
         Time.timeScale = 0.5f;
+        Host.SetAxis("Horizontal", 1); // still running as the screen comes
         Host.LoadScene("Ending");
 
         Host.Frame();
         Assert.Equal(1f, Time.timeScale);
         Assert.Contains(" 11", Texts());
-        Host.Frames(11);
+        Tap("Jump"); // the direction still held: within the input interval, ignored
+        Assert.Equal("Ending", Host.SceneName);
+        Host.SetAxis("Horizontal", 0);
+        Host.Frames(5);
         Assert.Contains(" 100", Texts());
         Assert.Contains("Congratulations!", Texts());
 
@@ -195,10 +199,15 @@ public class MiscTests : GameTest
         Assert.False(CrossPlatformInputManager.GetButton("Special"));
         Assert.Equal(-1f, CrossPlatformInputManager.GetAxis("Vertical"));
 
+        // A stray finger releases only what no other finger holds: no repeated presses.
         Host.SetTouches(new Touch { position = Right }, new Touch { position = Attack }, new Touch { position = Elsewhere });
-        Host.Frame();
-        Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Horizontal"));
+        Host.Frames(3);
+        Assert.Equal(1f, CrossPlatformInputManager.GetAxis("Horizontal"));
         Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Vertical"));
+        Assert.True(CrossPlatformInputManager.GetButton("Attack"));
+        Assert.False(CrossPlatformInputManager.GetButtonDown("Attack"));
+        Touch(Elsewhere);
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Horizontal"));
         Assert.False(CrossPlatformInputManager.GetButton("Attack"));
     }
 
