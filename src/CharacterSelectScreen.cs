@@ -95,14 +95,14 @@ public class CharacterSelectScreen : MonoBehaviour
 
 		_rectsCurrentStats = new Rect[_statLabels.Length - 1];
 
-		// ki indexes the "special" label; its text area is twice a label's width.
-		var ki = _rectsStatLabels.Length - 1;
-		_rectSpecial = new Rect(_rectsStatLabels[ki].x +
-		                        _rectsStatLabels[ki].width +
+		// The "special" label is the last; its text area is twice a label's width.
+		var specialIndex = _rectsStatLabels.Length - 1;
+		_rectSpecial = new Rect(_rectsStatLabels[specialIndex].x +
+		                        _rectsStatLabels[specialIndex].width +
 		                        spaceX,
-		                        _rectsStatLabels[ki].y,
-		                        _rectsStatLabels[ki].width * 2,
-		                        _rectsStatLabels[ki].height);
+		                        _rectsStatLabels[specialIndex].y,
+		                        _rectsStatLabels[specialIndex].width * 2,
+		                        _rectsStatLabels[specialIndex].height);
 
 		// get sprite widths
 		_spriteWidth = (int) SpriteDimensions.x;
@@ -307,11 +307,11 @@ public class CharacterSelectScreen : MonoBehaviour
 		// 75 of MaxHealth 100 gives a 0.75-width bar.
 		_rectsCurrentStats[0] = ConstructStatBar(_rectsStats[0],
 		                                         (float) SelectedCharacter.GetComponent<Health>().MaxHealth /
-		                                         (float) MaxHealth);
+		                                         MaxHealth);
 
 		_rectsCurrentStats[1] = ConstructStatBar(_rectsStats[1],
 		                                         (float) SelectedCharacter.GetComponent<CharacterAttackController>().
-		                                                                   AttackDamage / (float) MaxDamage);
+		                                                                   AttackDamage / MaxDamage);
 
 		_rectsCurrentStats[2] = ConstructStatBar(_rectsStats[2],
 		                                         SelectedCharacter.GetComponent<CharacterAttackController>().

@@ -45,7 +45,7 @@ public static class GameState {
 	public static Vector3 RememberedPosition {get; private set;}
 	public static int NumOfSpawnedEnemies {get; private set;}
 
-	private static string _levelToload;
+	private static string _levelToLoad;
 	private static bool _rememberPosition;
 
 	// used to only show splash screen once, at beginning of game
@@ -140,7 +140,7 @@ public static class GameState {
 		// Restores normal time first, in case the game is paused by the menu.
 		Time.timeScale = 1f;
 
-		_levelToload = level;
+		_levelToLoad = level;
 		if (fade) {
 			// The level loads only once the fade-out callback runs.
 			_currentLevel.FadeOut(PostFadeLoadLevel);
@@ -163,7 +163,7 @@ public static class GameState {
 	}
 
 	public static void PostFadeLoadLevel() {
-		Application.LoadLevel(_levelToload);
+		Application.LoadLevel(_levelToLoad);
 	}
 
 	public static void ReloadCurrentLevel(bool fade = true) {
