@@ -40,7 +40,7 @@ public class ChargeState : CharacterState
 		_inputController.enabled = false;
 		
 		// Determine charge direction
-		if ( _movement.IsFacingRight == true )
+		if ( _movement.IsFacingRight )
 		{
 			_facingDirection = 1;
 		}

@@ -60,7 +60,7 @@ public class CreditsScreen : MonoBehaviour
         AddContributors();
 
         _yPos = GUIState.ScreenY + GUIState.ScreenHeight;
-        float textureProportion = ((float)TheBarnUI.height) / ((float)TheBarnUI.width);
+        float textureProportion = (float)TheBarnUI.height / TheBarnUI.width;
         // The logo sits one screen height below the top of the play area and keeps the texture's
         // aspect ratio at half the area's width.
         _rectTheBarn = new Rect(GUIState.ScreenX + (GUIState.ScreenWidth / 4), _yPos, (GUIState.ScreenWidth / 2), (GUIState.ScreenWidth / 2) * textureProportion);

@@ -66,7 +66,7 @@ public static class GUIState
     }
     public static Rect GetCenteredRectNormalized(Texture2D textureToCenter)
     {
-        float yToXRatio = (float)textureToCenter.height / (float)textureToCenter.width;
+        float yToXRatio = (float)textureToCenter.height / textureToCenter.width;
         // Width is capped at 10/12 of the screen height and never scaled above the texture's own
         // width; height follows the aspect ratio.
         float w = Screen.height * 10f / 12f;

@@ -153,13 +153,11 @@ public class MenuInputController : MonoBehaviour
 	
 	bool IsAnyInputPressed()
 	{
-		bool val = CrossPlatformInputManager.GetAxisRaw("Horizontal") != 0
+		return CrossPlatformInputManager.GetAxisRaw("Horizontal") != 0
 		|| CrossPlatformInputManager.GetAxisRaw("Vertical") != 0
 		|| CrossPlatformInputManager.GetButton("Jump")
 		|| CrossPlatformInputManager.GetButton("Attack")
 		|| CrossPlatformInputManager.GetButton("Escape");
-		
-		return val;
 	}
 
 

@@ -51,7 +51,7 @@ public class SplashScreen : MonoBehaviour {
     {
         // Height over width; a wide logo (ratio under 0.95) gets 2/3 of the screen width and a
         // square or tall one gets 2/5.
-        float pixelRatio = ((float)texture.height) / ((float)texture.width);
+        float pixelRatio = (float)texture.height / texture.width;
         float w;
         if (pixelRatio < .95f)
         {
